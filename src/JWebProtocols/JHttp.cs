@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Specialized;
+using System.Net;
+using System.Text;
+using JGeneral;
+
+namespace JWebProtocols
+{
+	public static class JHttp
+	{
+		/// <summary>
+		/// GetPage 
+		/// </summary>
+		/// <param name="url"></param>
+		/// <param name="httpMethod"> optional <- HttpMethods.GET, HttpMethods.POST </param>
+		public static Result<string> GetPage(string url, HttpMethod httpMethod = HttpMethod.GET)
+		{
+			// Any exception is returned as a failed Result whose value holds the message and stack
+			// trace. Callers must check Success before treating the value as content.
+			try {
+				using (var client = new WebClient()) {
+					client.Headers[HttpRequestHeader.UserAgent] = "Mozilla/5.0 (Macintosh; Intel Mac OS X) AppleWebKit/537.21 (KHTML, like Gecko) Chrome/41.0.2228.0 Safari/537.21";
+					// DownloadString always issues a GET, whatever httpMethod is passed.
+					var response = client.DownloadString(url); //send request and return response
+
+					return new Result<string>(true, response);
+				}
+			}
+			catch (Exception e) {
+				return new Result<string>(false, $"request failed for url({url}): " + e.Message + " " + e.StackTrace);
+			}
+
+		}
+
+		public static Result<string> GetPagePOST(string url, NameValueCollection arguments)
+		{
+			try {
+				var wc = new WebClient();
+				wc.Headers[HttpRequestHeader.UserAgent] = "Mozilla/5.0 (Macintosh; Intel Mac OS X) AppleWebKit/537.21 (KHTML, like Gecko) Chrome/41.0.2228.0 Safari/537.21";
+
+				Result<string> res;
+				// UploadValues sends the collection form-encoded in the POST body. The reply bytes
+				// are always decoded as UTF-8.
+				var output = wc.UploadValues(url, "POST", arguments);
+				res = new Result<string>(true, Encoding.UTF8.GetString(output));
+
+				return res;
+			}
+			catch (Exception e) {
+				// Failure text includes the URL, so callers must not display this value as page
+				// content.
+				return new Result<string>(false, $"POST request failed for url({url}): " + e.Message + " " + e.StackTrace);
+			}
+		}
+	}
+}
