@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Specialized;
+using System.IO;
 using System.Net;
 using System.Text;
 using JGeneral;
@@ -51,6 +52,32 @@ namespace JWebProtocols
 				// content.
 				return new Result<string>(false, $"POST request failed for url({url}): " + e.Message + " " + e.StackTrace);
 			}
+		}
+
+		/// <summary>
+		/// Starts a POST of the arguments (form-encoded) and returns at once. Reports the reply's progress from 0 to 100,
+		/// writes the complete reply to filePath, then calls onCompleted (its Error is set on failure).
+		/// </summary>
+		public static void DownloadFileAsync(string url, Action<double> onProgress, UploadValuesCompletedEventHandler onCompleted, string filePath, NameValueCollection arguments)
+		{
+			var wc = new WebClient();
+			wc.Headers[HttpRequestHeader.UserAgent] = "Mozilla/5.0 (Macintosh; Intel Mac OS X) AppleWebKit/537.21 (KHTML, like Gecko) Chrome/41.0.2228.0 Safari/537.21";
+
+			// ProgressPercentage counts the sent half too, so the received bytes give the progress.
+			wc.UploadProgressChanged += (sender, e) => {
+				if (e.TotalBytesToReceive > 0) {
+					onProgress(100.0 * e.BytesReceived / e.TotalBytesToReceive);
+				}
+			};
+			wc.UploadValuesCompleted += (sender, e) => {
+				if (e.Error == null && !e.Cancelled) {
+					Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+					File.WriteAllBytes(filePath, e.Result);
+				}
+				wc.Dispose();
+				onCompleted(sender, e);
+			};
+			wc.UploadValuesAsync(new Uri(url), "POST", arguments);
 		}
 	}
 }
