@@ -26,6 +26,7 @@ namespace LorlaDor
     public string NEW_GUIDE_VER = "https://guide-vendor.example/api/dlVersion";
     public string GET_CHANGELOG = "https://guide-vendor.example/api/dlVersion";
     public string DOWNLOAD_PLUGIN_URL = "https://guide-vendor.example/api/dlGuide";
+    public string DOWNLOAD_INSTALLER_URL = "https://guide-vendor.example/api/dlInstaller";
     public string NotifyIconTooltip = "LorlaDor";
     public string UnableConnectInfo = "Unable connect. Please try again later.";
     public Dictionary<StateModel.StatusOptions, string> status2text = new Dictionary<StateModel.StatusOptions, string>

@@ -63,14 +63,16 @@ namespace LorlaDor.Tests
 				user = System.Web.HttpUtility.ParseQueryString(new StreamReader(c.Request.InputStream).ReadToEnd())["user"];
 				LocalServer.Reply(c, body);
 			})) {
-				JHttp.DownloadFileAsync(server.Url, p => progress = p, (s, e) => { completed = e; done.Set(); }, path, new NameValueCollection { { "user", "anna" } });
+				JHttp.DownloadFileAsync(server.Url, p => progress = Math.Max(progress, p), (s, e) => { completed = e; done.Set(); }, path, new NameValueCollection { { "user", "anna" } });
 
 				Assert.True(done.Wait(10000));
 			}
 
 			Assert.Null(completed.Error);
 			Assert.Equal("anna", user);
-			Assert.Equal(100, progress);
+			// Without a synchronization context WebClient posts its progress events to the thread pool, so the
+			// last one may come after the completion.
+			Assert.True(SpinWait.SpinUntil(() => progress == 100, 5000));
 			Assert.Equal(body, File.ReadAllBytes(path));
 			Directory.Delete(Path.GetDirectoryName(path), true);
 		}
