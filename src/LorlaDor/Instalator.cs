@@ -226,7 +226,7 @@ namespace LorlaDor
       else
       {
         AppModel.State.Set("online", false);
-        return StateModel.clearVersison(defaultValue);
+        return defaultValue;
       }
 
     }
@@ -375,6 +375,7 @@ namespace LorlaDor
 
         if (AppModel.State.IsAvailableNewPluginVersion)
         {
+          AppModel.State.shouldShowNewVersionInfo = true;
           AppModel.State.Set("status", StateModel.StatusOptions.NewPluginVersionAvailable, 1500);
           AppModel.State.status = StateModel.StatusOptions.Idle;
           return;

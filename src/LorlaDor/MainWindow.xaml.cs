@@ -327,6 +327,10 @@ namespace LorlaDor
 					AppModel.State.status = StateModel.StatusOptions.Idle; //Let's do some some progressbar resetting, for the automatic update is set off
 					WOWController.RunDownloadAndInstallPluginProcess(true); //downloading all addon files and replacing current starting WTF folder
 				}
+				else {
+					// Nothing newer to install (or the server can't be reached): the buttons need Idle again.
+					AppModel.State.Set("status", StateModel.StatusOptions.Idle);
+				}
 			}
 			else {
 				// Launching runs on a separate thread. The hide or exit afterwards is handed back
