@@ -70,7 +70,7 @@ namespace JWebProtocols
 				}
 			};
 			wc.UploadValuesCompleted += (sender, e) => {
-				if (e.Error == null && !e.Cancelled) {
+				if (e.Error == null) {
 					Directory.CreateDirectory(Path.GetDirectoryName(filePath));
 					File.WriteAllBytes(filePath, e.Result);
 				}
