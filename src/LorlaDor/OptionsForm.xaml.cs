@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 
 namespace LorlaDor
 {
@@ -65,11 +64,6 @@ namespace LorlaDor
 		private void Close_Click(object sender, RoutedEventArgs e)
 		{
 			Close();
-		}
-
-		private void Window_MouseDown(object sender, MouseButtonEventArgs e)
-		{
-			JWPF.StartDragWindow(this, e);
 		}
 
 		private void Window_Closing(object sender, CancelEventArgs e)
