@@ -21,8 +21,8 @@ namespace JWebProtocols
 			try {
 				using (var client = new WebClient()) {
 					client.Headers[HttpRequestHeader.UserAgent] = "Mozilla/5.0 (Macintosh; Intel Mac OS X) AppleWebKit/537.21 (KHTML, like Gecko) Chrome/41.0.2228.0 Safari/537.21";
-					// DownloadString always issues a GET, whatever httpMethod is passed.
-					var response = client.DownloadString(url); //send request and return response
+					// DownloadString issues a GET; for POST, UploadString sends an empty body.
+					var response = httpMethod == HttpMethod.POST ? client.UploadString(url, "") : client.DownloadString(url); //send request and return response
 
 					return new Result<string>(true, response);
 				}
@@ -36,16 +36,17 @@ namespace JWebProtocols
 		public static Result<string> GetPagePOST(string url, NameValueCollection arguments)
 		{
 			try {
-				var wc = new WebClient();
-				wc.Headers[HttpRequestHeader.UserAgent] = "Mozilla/5.0 (Macintosh; Intel Mac OS X) AppleWebKit/537.21 (KHTML, like Gecko) Chrome/41.0.2228.0 Safari/537.21";
+				using (var wc = new WebClient()) {
+					wc.Headers[HttpRequestHeader.UserAgent] = "Mozilla/5.0 (Macintosh; Intel Mac OS X) AppleWebKit/537.21 (KHTML, like Gecko) Chrome/41.0.2228.0 Safari/537.21";
 
-				Result<string> res;
-				// UploadValues sends the collection form-encoded in the POST body. The reply bytes
-				// are always decoded as UTF-8.
-				var output = wc.UploadValues(url, "POST", arguments);
-				res = new Result<string>(true, Encoding.UTF8.GetString(output));
+					Result<string> res;
+					// UploadValues sends the collection form-encoded in the POST body. The reply bytes
+					// are always decoded as UTF-8.
+					var output = wc.UploadValues(url, "POST", arguments);
+					res = new Result<string>(true, Encoding.UTF8.GetString(output));
 
-				return res;
+					return res;
+				}
 			}
 			catch (Exception e) {
 				// Failure text includes the URL, so callers must not display this value as page

@@ -12,13 +12,18 @@ namespace LorlaDor.Tests
 	public class JHttpTests
 	{
 		[Fact]
-		public void GetPageReturnsTheReply()
+		public void GetPageReturnsTheReplyAndSendsTheMethodItIsGiven()
 		{
-			using (var server = new LocalServer(c => LocalServer.Reply(c, Encoding.UTF8.GetBytes("x|1.4.3|2.0.1")))) {
+			string method = null;
+			using (var server = new LocalServer(c => { method = c.Request.HttpMethod; LocalServer.Reply(c, Encoding.UTF8.GetBytes("x|1.4.3|2.0.1")); })) {
 				var result = JHttp.GetPage(server.Url);
 
 				Assert.True(result.Success);
 				Assert.Equal("x|1.4.3|2.0.1", result.Value1);
+				Assert.Equal("GET", method);
+
+				Assert.True(JHttp.GetPage(server.Url, HttpMethod.POST).Success);
+				Assert.Equal("POST", method);
 			}
 		}
 
