@@ -45,7 +45,7 @@ namespace LorlaDor
     {
       get
       {
-        DateTime t = new FileInfo(Process.GetCurrentProcess().MainModule.FileName).LastAccessTimeUtc;
+        DateTime t = new FileInfo(Process.GetCurrentProcess().MainModule.FileName).LastWriteTimeUtc;
         return (DateTime.UtcNow - t).TotalHours >= StaticConfigModel.minimumInstallerDownloadInterval_hours;
       }
     }

@@ -22,5 +22,13 @@ namespace LorlaDor.Tests
 			state.newestVersion = "none";
 			Assert.False(state.IsAvailableNewPluginVersion);
 		}
+
+		[Fact]
+		public void TheInstallerMayUpdateOnceItsExecutableWasWrittenLongerAgoThanTheInterval()
+		{
+			// The running executable here is Mono's, written when its package was built; running it
+			// refreshes its access time, not its write time.
+			Assert.True(StateModel.CanInstallInstaller);
+		}
 	}
 }
