@@ -403,7 +403,7 @@ namespace LorlaDor
 
     public static string TempZipFilePath()
     {
-      string path = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+      string path = Path.GetTempPath();
       path = path.Trim('\\');
       path = path + "\\TelnovanInstaller\\update.zip";
       return path;
@@ -467,6 +467,7 @@ namespace LorlaDor
             info.Attributes = FileAttributes.ReadOnly;
           }
         }
+        zip.Dispose();
 
         AppModel.State.Set("currentVersion", currentVersion());
         AppModel.State.Set("newestVersion", getNewVersion());
