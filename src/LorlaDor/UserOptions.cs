@@ -1,4 +1,6 @@
 using System;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -41,7 +43,7 @@ namespace LorlaDor
       launcherPath = GetOptionFromRegistry("launchPath", "");
 
       userLogin = GetOptionFromRegistry("user", "");
-      userPassword = GetOptionFromRegistry("pass", "");
+      userPassword = UnprotectPassword(GetOptionFromRegistry("pass", ""));
 
       SetOptionToRegistry("firstTime3", "0");
     }
@@ -83,6 +85,24 @@ namespace LorlaDor
     {
       JRegistry.SaveValue(Microsoft.Win32.Registry.CurrentUser, "TelnovanInstaller", optionName, value ? "1" : "0");
     }
+
+    // The password is stored encrypted for the current Windows user (DPAPI). A value that does not
+    // decrypt, such as one saved in plain text before, is read as it is and encrypted at the next save.
+    private static string ProtectPassword(string password)
+    {
+      return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser));
+    }
+    private static string UnprotectPassword(string stored)
+    {
+      try
+      {
+        return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(stored), null, DataProtectionScope.CurrentUser));
+      }
+      catch (Exception)
+      {
+        return stored;
+      }
+    }
     public void SaveValuesToRegistry()
     {
       // options ----------------
@@ -98,7 +118,7 @@ namespace LorlaDor
       SetOptionToRegistry("launchPath", launcherPath);
 
       SetOptionToRegistry("user", userLogin);
-      SetOptionToRegistry("pass", userPassword);
+      SetOptionToRegistry("pass", ProtectPassword(userPassword));
     }
 
 
