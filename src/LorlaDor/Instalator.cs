@@ -12,15 +12,8 @@ using Ionic.Zip;
 using Microsoft.Win32;
 
 
-using System.Text;
-using System.Net;
 using System.Windows.Input;
-using System.Windows;
 using System.Windows.Controls;
-using System.Diagnostics;
-using System.Collections.Specialized;
-using System.Threading;
-using System.Linq;
 
 namespace LorlaDor
 {
@@ -38,7 +31,7 @@ namespace LorlaDor
       if (AppModel.State.status != StateModel.StatusOptions.Idle) return;
       AppModel.State.Set("status", StateModel.StatusOptions.CheckingForInstallerUpdates);
 
-      Thread nijejavtocnothreadjavnyvalidarSummoners = new Thread(new ThreadStart(   () => {
+      Thread nijejavtocnothreadjavnyvalidarSummoners = new Thread(new ThreadStart(() => {
         Thread.Sleep(1000);
         string newestInstallerVersion = getNewInstallerVersion().Replace("v", "");
         if (newestInstallerVersion != "0.0.0" && newestInstallerVersion != AppModel.StaticConfig.INSTALLER_VERSION && StateModel.CanInstallInstaller)
@@ -89,11 +82,11 @@ namespace LorlaDor
         contextMenu.MenuItems.Add(mi);
         mi = new System.Windows.Forms.MenuItem();
         mi.Text = "Exit";
-        mi.Click += Mi_Click1; ;
+        mi.Click += Mi_Click1;
         contextMenu.MenuItems.Add(mi);
         ni.ContextMenu = contextMenu;
       }
-      catch (Exception x)
+      catch (Exception)
       {
       }
     }
@@ -496,7 +489,7 @@ namespace LorlaDor
           Process.Start(launcherPath);
           return ret;
         }
-        catch (Exception x)
+        catch (Exception)
         {
           AppModel.State.Set("status", StateModel.StatusOptions.CannotStartTheGame, 3000);
         }
@@ -536,7 +529,7 @@ namespace LorlaDor
           {
             File.Delete(tempZipPath);
           }
-          catch (Exception x)
+          catch (Exception)
           {
           }
         }
