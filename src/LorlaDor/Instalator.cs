@@ -31,7 +31,7 @@ namespace LorlaDor
       if (AppModel.State.status != StateModel.StatusOptions.Idle) return;
       AppModel.State.Set("status", StateModel.StatusOptions.CheckingForInstallerUpdates);
 
-      Thread nijejavtocnothreadjavnyvalidarSummoners = new Thread(new ThreadStart(() => {
+      Thread installerUpdateCheckThread = new Thread(new ThreadStart(() => {
         Thread.Sleep(1000);
         string newestInstallerVersion = getNewInstallerVersion().Replace("v", "");
         if (newestInstallerVersion != "0.0.0" && newestInstallerVersion != AppModel.StaticConfig.INSTALLER_VERSION && StateModel.CanInstallInstaller)
@@ -50,7 +50,7 @@ namespace LorlaDor
           else AppModel.State.Set("status", StateModel.StatusOptions.Idle);
         }
       }));
-      nijejavtocnothreadjavnyvalidarSummoners.Start();
+      installerUpdateCheckThread.Start();
 
     }
 
@@ -78,11 +78,11 @@ namespace LorlaDor
         System.Windows.Forms.ContextMenu contextMenu = new System.Windows.Forms.ContextMenu();
         System.Windows.Forms.MenuItem mi = new System.Windows.Forms.MenuItem();
         mi.Text = "Show LorlaDor";
-        mi.Click += Mi_Click;
+        mi.Click += ShowMenuItem_Click;
         contextMenu.MenuItems.Add(mi);
         mi = new System.Windows.Forms.MenuItem();
         mi.Text = "Exit";
-        mi.Click += Mi_Click1;
+        mi.Click += ExitMenuItem_Click;
         contextMenu.MenuItems.Add(mi);
         ni.ContextMenu = contextMenu;
       }
@@ -98,12 +98,12 @@ namespace LorlaDor
       CreateNotificationIcon();
     }
 
-    private static void Mi_Click1(object sender, EventArgs e)
+    private static void ExitMenuItem_Click(object sender, EventArgs e)
     {
       ExitApplication();
     }
 
-    private static void Mi_Click(object sender, EventArgs e)
+    private static void ShowMenuItem_Click(object sender, EventArgs e)
     {
       RestoreMainWindow();
     }
