@@ -211,10 +211,10 @@ namespace LorlaDor
         string[] a = result.Split('|');
         if (a.Length == 3)
         {
-          if (type == "installer") return StateModel.clearVersison(a[1].Trim());
-          if (type == "plugin") return StateModel.clearVersison(a[2].Trim());
+          if (type == "installer") return StateModel.clearVersion(a[1].Trim());
+          if (type == "plugin") return StateModel.clearVersion(a[2].Trim());
         }
-        return StateModel.clearVersison(result);
+        return StateModel.clearVersion(result);
       }
       else
       {
@@ -229,7 +229,7 @@ namespace LorlaDor
       string p1 = WOWController.DetectInstallPath();
       if (!string.IsNullOrEmpty(p1)) AppModel.Options.Set("installPath", p1);
 
-      string p = WOWController.DetectLauncherPathlPath(p1);
+      string p = WOWController.DetectLauncherPath(p1);
       AppModel.Options.Set("launcherPath", p);
     }
 
@@ -265,7 +265,7 @@ namespace LorlaDor
       return null;
     }
 
-    public static string DetectLauncherPathlPath(string wowInstallPath)
+    public static string DetectLauncherPath(string wowInstallPath)
     {
       string path = "";
       if (string.IsNullOrEmpty(wowInstallPath)) return path;
@@ -281,7 +281,7 @@ namespace LorlaDor
     public static string GetOrDetectLauncherPath()
     {
       if (!string.IsNullOrEmpty(AppModel.Options.launcherPath)) return AppModel.Options.launcherPath;
-      if (!string.IsNullOrEmpty(GetOrDetectInstallPath())) return DetectLauncherPathlPath(GetOrDetectInstallPath());
+      if (!string.IsNullOrEmpty(GetOrDetectInstallPath())) return DetectLauncherPath(GetOrDetectInstallPath());
       return null;
     }
 
@@ -341,7 +341,7 @@ namespace LorlaDor
         string[] lines = File.ReadAllLines(tocPath);
         foreach (string line in lines)
         {
-          if (line.Contains("## Version:")) return StateModel.clearVersison(line.Replace("## Version:", "").Trim());
+          if (line.Contains("## Version:")) return StateModel.clearVersion(line.Replace("## Version:", "").Trim());
         }
       }
 
@@ -374,14 +374,14 @@ namespace LorlaDor
           return;
         }
 
-        if (!JWPF.HasArgument("-autostart") && !AppModel.State.wasPerformedGameAutotart && AppModel.Options.aupdate)
+        if (!JWPF.HasArgument("-autostart") && !AppModel.State.wasPerformedGameAutostart && AppModel.Options.aupdate)
         {
           AppModel.State.Set("status", StateModel.StatusOptions.StartingTheGame, 5000);
           LaunchGame();
           AppModel.State.Set("status", StateModel.StatusOptions.Idle);
 
         }
-        AppModel.State.wasPerformedGameAutotart = true;
+        AppModel.State.wasPerformedGameAutostart = true;
 
 
         AppModel.State.Set("status", StateModel.StatusOptions.Idle);
@@ -497,14 +497,14 @@ namespace LorlaDor
       return false;
     }
 
-    public static void RunDownloadAndInstallPluginProcess(bool manulRun)
+    public static void RunDownloadAndInstallPluginProcess(bool manualRun)
     {
       if (AppModel.State.status != StateModel.StatusOptions.Idle) return;
 
       AppModel.State.Set("status", StateModel.StatusOptions.DownloadingAddon);
       if (!Directory.Exists(GetOrDetectInstallPath()))
       {
-        if (manulRun)
+        if (manualRun)
         {
           new Thread(new ThreadStart(() =>
           {

@@ -27,7 +27,7 @@ namespace LorlaDor
 	{
 		public System.Windows.Forms.NotifyIcon notifyIcon;
 
-		private const int oneMunute = 60000;
+		private const int oneMinute = 60000;
 		private const int oneHour = 3600000;
 
 		public System.Windows.Forms.Timer timerGeneral = new System.Windows.Forms.Timer() { Interval = StaticConfigModel.timerGeneral_ms, Enabled = true };
@@ -84,7 +84,7 @@ namespace LorlaDor
 
 			// This first update check runs before the window is shown. Window_Loaded repeats it
 			// only when the user is already logged in.
-			CheckForInstalerAndPluginUpdates();
+			CheckForInstallerAndPluginUpdates();
 		}
 
 		/// <summary>
@@ -115,7 +115,7 @@ namespace LorlaDor
 			if (browserLogin.Text.Trim() == "" || !AppModel.State.online) {
 				RefreshLoginInfo();
 				if (AppModel.State.online && !lastOnline) {
-					CheckForInstalerAndPluginUpdates(); //code backup - check for installer updates and install them if available
+					CheckForInstallerAndPluginUpdates(); //code backup - check for installer updates and install them if available
 				}
 			}
 
@@ -128,7 +128,7 @@ namespace LorlaDor
 
 		void timerPluginAndInstallerUpdates_Tick(object sender, EventArgs e)
 		{
-			CheckForInstalerAndPluginUpdates(); //code backup - check for installer updates and install them if available
+			CheckForInstallerAndPluginUpdates(); //code backup - check for installer updates and install them if available
 		}
 
 		void TimerUpdateRssAndLogin_Tick(object sender, EventArgs e)
@@ -383,7 +383,7 @@ namespace LorlaDor
 		/// <summary>
 		/// When a user think something went wrong, he/she want to retry => backup periodical tasks that ensures installer+plugin updated to the latest version => should be countless replationship between the timer and this function
 		/// </summary>
-		public void CheckForInstalerAndPluginUpdates() //in tray on clicked
+		public void CheckForInstallerAndPluginUpdates() //in tray on clicked
 		{
 			InstalatorController.CheckForInstallerUpdatesAndInstallThem(true);
 		}
@@ -396,7 +396,7 @@ namespace LorlaDor
 			// Resetting the last plugin update time to MinValue makes any elapsed-time comparison
 			// treat the last update as long ago.
 			StateModel.lastPluginUpdateTimeUTC = DateTime.MinValue;
-			CheckForInstalerAndPluginUpdates();
+			CheckForInstallerAndPluginUpdates();
 		}
 
 		private void Window_StateChanged(object sender, EventArgs e)
@@ -458,7 +458,7 @@ namespace LorlaDor
 			else //login and folders are set => can remote
 			{
 				AppModel.mainWindow.RefreshLoginInfo();
-				AppModel.mainWindow.CheckForInstalerAndPluginUpdates();
+				AppModel.mainWindow.CheckForInstallerAndPluginUpdates();
 			}
 
 			UpdateTheme();

@@ -30,7 +30,7 @@ namespace LorlaDor
 
     public static DateTime lastPluginUpdateTimeUTC = DateTime.MinValue;
 
-    public bool wasPerformedGameAutotart = false;
+    public bool wasPerformedGameAutostart = false;
 
     public StatusOptions status { get; set; }
 
@@ -83,7 +83,7 @@ namespace LorlaDor
       }
     }
 
-    public static string clearVersison(string version)
+    public static string clearVersion(string version)
     {
       return System.Text.RegularExpressions.Regex.Replace(version, @"[^0-9\.]", "");
     }
@@ -114,7 +114,7 @@ namespace LorlaDor
     public bool shouldShowNewVersionInfo = false;
 
     public string playUpdateButtonMode = "";
-    public int downoadInstaller_status = 0;
+    public int downloadInstaller_status = 0;
 
 
     public override void OnPropertyChange(string propertyName)

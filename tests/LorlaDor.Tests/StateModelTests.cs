@@ -7,7 +7,7 @@ namespace LorlaDor.Tests
 		[Fact]
 		public void ClearVersisonKeepsOnlyDigitsAndDots()
 		{
-			Assert.Equal("1.4.3", StateModel.clearVersison("v1.4.3 beta"));
+			Assert.Equal("1.4.3", StateModel.clearVersion("v1.4.3 beta"));
 		}
 
 		[Fact]
