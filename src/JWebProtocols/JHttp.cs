@@ -13,7 +13,7 @@ namespace JWebProtocols
 		/// GetPage 
 		/// </summary>
 		/// <param name="url"></param>
-		/// <param name="httpMethod"> optional <- HttpMethods.GET, HttpMethods.POST </param>
+		/// <param name="httpMethod"> optional <- HttpMethod.GET, HttpMethod.POST </param>
 		public static Result<string> GetPage(string url, HttpMethod httpMethod = HttpMethod.GET)
 		{
 			// Any exception is returned as a failed Result whose value holds the message and stack
@@ -39,13 +39,10 @@ namespace JWebProtocols
 				using (var wc = new WebClient()) {
 					wc.Headers[HttpRequestHeader.UserAgent] = "Mozilla/5.0 (Macintosh; Intel Mac OS X) AppleWebKit/537.21 (KHTML, like Gecko) Chrome/41.0.2228.0 Safari/537.21";
 
-					Result<string> res;
 					// UploadValues sends the collection form-encoded in the POST body. The reply bytes
 					// are always decoded as UTF-8.
 					var output = wc.UploadValues(url, "POST", arguments);
-					res = new Result<string>(true, Encoding.UTF8.GetString(output));
-
-					return res;
+					return new Result<string>(true, Encoding.UTF8.GetString(output));
 				}
 			}
 			catch (Exception e) {

@@ -254,8 +254,7 @@ namespace LorlaDor
 
     public static string DetectInstallPath()
     {
-      string path = null;
-      path = GetInstallPathx86(x86_INSTALL_PATH, "InstallPath");
+      string path = GetInstallPathx86(x86_INSTALL_PATH, "InstallPath");
       if (path == null) path = GetInstallPathx86(alt_x86_INSTALL_PATH, "InstallLocation");
       if (path == null) path = GetInstallPathx64(AMD64_INSTALL_PATH, "InstallPath");
       if (path == null) path = GetInstallPathx64(alt_AMD64_INSTALL_PATH, "InstallLocation");
@@ -320,9 +319,7 @@ namespace LorlaDor
 
     public static string getNewVersion()
     {
-      string curVer = AppController.getVersion(AppModel.StaticConfig.NEW_GUIDE_VER, "plugin", "none");
-
-      return curVer;
+      return AppController.getVersion(AppModel.StaticConfig.NEW_GUIDE_VER, "plugin", "none");
     }
 
     public static string currentVersion()

@@ -197,7 +197,7 @@ namespace LorlaDor
 			}
 
 			//only non-destructive tasks can be run unless WoW client and other heavy tasks are done (because the main use of the installer is to automatically update addon files, if user wants to do something else, we went to disable it)
-			var inactive = AppModel.State.status == StateModel.StatusOptions.Idle || false;
+			var inactive = AppModel.State.status == StateModel.StatusOptions.Idle;
 			// Any status other than Idle disables all four actions.
 			this.buttonUpdatePlay.IsEnabled = inactive;
 			this.buttonReinstall.IsEnabled = inactive;

@@ -49,7 +49,7 @@ namespace LorlaDor
     public string trialUserText = "Trial user";
 
     private static int oneSecond_ms = 1000;
-    private static int oneMinute_ms = 60 * 1000;
+    private static int oneMinute_ms = 60 * oneSecond_ms;
     private static int oneHour_ms = oneMinute_ms * 60;
     public static int timerUpdateNewImages_ms = oneHour_ms * 4;
     public static int timerUpdateRssAndLogin_ms = oneHour_ms * 4;
